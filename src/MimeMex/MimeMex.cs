@@ -150,7 +150,7 @@ namespace MimeMex
 				}
 
 				string sLocation = System.Reflection.Assembly.GetExecutingAssembly().Location;
-				int idx = sLocation.LastIndexOf("\\");
+				int idx = sLocation.LastIndexOf(Path.DirectorySeparatorChar);
 
 				m_sTemplatesPath = sLocation.Substring(0,idx);
 
