@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using Microsoft.Win32;
 using Xunit;
@@ -15,6 +16,8 @@ namespace MimeMex.Tests
 		private const int VIDEO_FORMAT = 1;
 		private const int VIDEO_AUDIO_FORMAT = 3;
 		private const int VIDEO_DISC_TYPE = 4;
+		private const int MENU_TEMPLATE = 9;
+		private const int MENU_THUMBNAIL_PATH = 10;
 		private const int DATA_DISC_CONVERSION = 11;
 
 		private MimeMex m_mimeMex = new MimeMex();
@@ -32,6 +35,21 @@ namespace MimeMex.Tests
 			Assert.Equal("NTSC", m_mimeMex.GetSettingsValue(VIDEO_FORMAT, 1));
 			Assert.Equal("", m_mimeMex.GetSettingsValue(VIDEO_FORMAT, 2));
 			Assert.Equal("None", m_mimeMex.GetSettingsValue(DATA_DISC_CONVERSION, 0));
+		}
+
+		[Fact]
+		public void ListsTheMenuTemplatesAndTheirThumbnails()
+		{
+			ArrayList alTemplates = new ArrayList();
+			for(int nIndex = 0; m_mimeMex.GetSettingsValue(MENU_TEMPLATE, nIndex).Length > 0; nIndex++)
+				alTemplates.Add(m_mimeMex.GetSettingsValue(MENU_TEMPLATE, nIndex));
+
+			Assert.Equal(12, alTemplates.Count);
+			Assert.Contains("Nero Home Red", alTemplates.ToArray());
+
+			int nRed = alTemplates.IndexOf("Nero Home Red");
+			Assert.Equal("..\\Menu Templates\\Thumbnails\\Thumb_NH_Red.gif", m_mimeMex.GetSettingsValue(MENU_THUMBNAIL_PATH, nRed));
+			Assert.Equal("", m_mimeMex.GetSettingsValue(MENU_THUMBNAIL_PATH, 12));
 		}
 
 		[Fact]
