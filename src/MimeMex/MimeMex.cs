@@ -123,21 +123,7 @@ namespace MimeMex
 			{
 				m_bInitialized = true;
 
-				m_eVideoFormat = Enum_VideoFormat.Pal;
-				m_eVideoCompressionQuality = Enum_CompressionQuality.eCQ_AUTOMATIC;
-				m_eVideoAudioFormat = Enum_AudioFormat.eAF_MPEG;
-				m_eVideoDiscType = Enum_VideoDiscType.Vcd;
-
-				m_eSlideshowFormat = Enum_VideoFormat.Pal;
-				m_eSlideshowCompressionQuality = Enum_CompressionQuality.eCQ_AUTOMATIC;
-				m_eSlideshowAudioFormat = Enum_AudioFormat.eAF_MPEG;
-				m_eSlideshowDiscType = Enum_VideoDiscType.Vcd;
-				
-				m_sMenuTemplate = "Nero Home Red";
-
-				m_eDiscConversion = Enum_DiscConversionSetting.eDCS_None;
-
-				m_sDiscRecorder = "";
+				SetDefaults();
 
 				try
 				{
@@ -297,6 +283,26 @@ namespace MimeMex
 		}
 
 		#region Private Methods
+		private void SetDefaults()
+		{
+			m_eVideoFormat = Enum_VideoFormat.Pal;
+			m_eVideoCompressionQuality = Enum_CompressionQuality.eCQ_AUTOMATIC;
+			m_eVideoAudioFormat = Enum_AudioFormat.eAF_MPEG;
+			m_eVideoDiscType = Enum_VideoDiscType.Vcd;
+
+			m_eSlideshowFormat = Enum_VideoFormat.Pal;
+			m_eSlideshowCompressionQuality = Enum_CompressionQuality.eCQ_AUTOMATIC;
+			m_eSlideshowAudioFormat = Enum_AudioFormat.eAF_MPEG;
+			m_eSlideshowDiscType = Enum_VideoDiscType.Vcd;
+
+			m_sMenuTemplate = "Nero Home Red";
+
+			m_eDiscConversion = Enum_DiscConversionSetting.eDCS_None;
+
+			// the first usable recorder, as the constructor picks it once the list is made
+			m_sDiscRecorder = m_usableDrives.Count > 0 ? (string)m_usableDrives[0] : "";
+		}
+
 		private string GetSelection(int id, string[] array)
 		{
 			if(id >= 0 && id < array.Length)
@@ -540,7 +546,8 @@ namespace MimeMex
 
 		public void Cancel()
 		{
-
+			SetDefaults();
+			ParseSettingsFile();
 		}
 
 		public string GetLocalString(int iResID)

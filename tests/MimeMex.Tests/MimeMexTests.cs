@@ -84,6 +84,44 @@ namespace MimeMex.Tests
 		}
 
 		[Fact]
+		public void CancelGivesBackWhatWasSaved()
+		{
+			m_mimeMex.SetSelectedSettingsValue(VIDEO_FORMAT, "NTSC");
+			m_mimeMex.Save();
+			m_mimeMex.SetSelectedSettingsValue(VIDEO_FORMAT, "PAL");
+
+			m_mimeMex.Cancel();
+
+			Assert.Equal("NTSC", m_mimeMex.GetSelectedSettingsValue(VIDEO_FORMAT));
+		}
+
+		[Fact]
+		public void CancelGivesBackTheDefaultsWhenNothingWasSaved()
+		{
+			File.Delete(SettingsFilePath());
+			m_mimeMex.SetSelectedSettingsValue(VIDEO_FORMAT, "NTSC");
+			m_mimeMex.SetSelectedSettingsValue(MENU_TEMPLATE, "Sand");
+
+			m_mimeMex.Cancel();
+
+			Assert.Equal("PAL", m_mimeMex.GetSelectedSettingsValue(VIDEO_FORMAT));
+			Assert.Equal("Nero Home Red", m_mimeMex.GetSelectedSettingsValue(MENU_TEMPLATE));
+		}
+
+		[Fact]
+		public void CancelReadsTheSettingsFileInItsOwnSpellings()
+		{
+			File.WriteAllText(SettingsFilePath(), "<?xml version=\"1.0\"?><NeroMCESettings><video_format>NTSC</video_format>"
+				+ "<video_disc_type>svcd</video_disc_type><data_disc_conversion>NDA</data_disc_conversion></NeroMCESettings>");
+
+			m_mimeMex.Cancel();
+
+			Assert.Equal("NTSC", m_mimeMex.GetSelectedSettingsValue(VIDEO_FORMAT));
+			Assert.Equal("SVCD", m_mimeMex.GetSelectedSettingsValue(VIDEO_DISC_TYPE));
+			Assert.Equal("not available", m_mimeMex.GetSelectedSettingsValue(DATA_DISC_CONVERSION));
+		}
+
+		[Fact]
 		public void GivesTheLocalizedStringOfAnId()
 		{
 			Assert.Equal("Video format", m_mimeMex.GetLocalString(1));
