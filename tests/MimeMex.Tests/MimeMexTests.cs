@@ -25,7 +25,7 @@ namespace MimeMex.Tests
 		private static string SettingsFilePath()
 		{
 			string sDir = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-			return Path.Combine(Path.Combine(Path.Combine(sDir, "Ahead"), "Nero Burn Settings"), "NeroMCESettings.ini");
+			return Path.Combine(sDir, "Ahead", "Nero Burn Settings", "NeroMCESettings.ini");
 		}
 
 		[Fact]
