@@ -8,13 +8,11 @@ namespace NEROLib
 	#region Enums
 	public enum NERO_MEDIA_TYPE
 	{
-		NERO_MEDIA_NONE,
 		NERO_MEDIA_CD
 	}
 
 	public enum NERO_SCSI_DEVTYPE
 	{
-		NERO_SCSI_DEVTYPE_UNKNOWN,
 		NERO_SCSI_DEVTYPE_WORM
 	}
 	#endregion
