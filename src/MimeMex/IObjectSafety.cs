@@ -1,12 +1,7 @@
 using System;
-
 using System.Collections;
-
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-
-
-using System.Security.Cryptography;
 
 internal class SettingsCache
 {
