@@ -36,13 +36,13 @@ namespace MimeMex
 	{
 		eCQ_HIGH,
 		eCQ_STANDARD,
-		Low,
+		eCQ_LOW,
 		eCQ_AUTOMATIC
 	}
 
 	enum Enum_AudioFormat
 	{
-		eAF_MPEG,
+		Mpeg,
 		Lpcm,
 		Ac3Stereo,
 		Ac3Surround
@@ -56,7 +56,7 @@ namespace MimeMex
 
 	enum Enum_DiscConversionSetting
 	{
-		eDCS_None,
+		None,
 		Mp3,
 		Nda,
 		Wma
@@ -287,17 +287,17 @@ namespace MimeMex
 		{
 			m_eVideoFormat = Enum_VideoFormat.Pal;
 			m_eVideoCompressionQuality = Enum_CompressionQuality.eCQ_AUTOMATIC;
-			m_eVideoAudioFormat = Enum_AudioFormat.eAF_MPEG;
+			m_eVideoAudioFormat = Enum_AudioFormat.Mpeg;
 			m_eVideoDiscType = Enum_VideoDiscType.Vcd;
 
 			m_eSlideshowFormat = Enum_VideoFormat.Pal;
 			m_eSlideshowCompressionQuality = Enum_CompressionQuality.eCQ_AUTOMATIC;
-			m_eSlideshowAudioFormat = Enum_AudioFormat.eAF_MPEG;
+			m_eSlideshowAudioFormat = Enum_AudioFormat.Mpeg;
 			m_eSlideshowDiscType = Enum_VideoDiscType.Vcd;
 
 			m_sMenuTemplate = "Nero Home Red";
 
-			m_eDiscConversion = Enum_DiscConversionSetting.eDCS_None;
+			m_eDiscConversion = Enum_DiscConversionSetting.None;
 
 			// the first usable recorder, as the constructor picks it once the list is made
 			m_sDiscRecorder = m_usableDrives.Count > 0 ? (string)m_usableDrives[0] : "";
@@ -457,14 +457,14 @@ namespace MimeMex
 					else if(value.Equals("Standard"))
 						m_eVideoCompressionQuality = Enum_CompressionQuality.eCQ_STANDARD;
 					else if(value.Equals("Low"))
-						m_eVideoCompressionQuality = Enum_CompressionQuality.Low;
+						m_eVideoCompressionQuality = Enum_CompressionQuality.eCQ_LOW;
 					else if(value.Equals("Automatic"))
 						m_eVideoCompressionQuality = Enum_CompressionQuality.eCQ_AUTOMATIC;
 					break;
 
 				case Enum_SettingsType.eST_VideoAudioFormat:
 					if(value.Equals("MPEG"))
-						m_eVideoAudioFormat = Enum_AudioFormat.eAF_MPEG;
+						m_eVideoAudioFormat = Enum_AudioFormat.Mpeg;
 					else if(value.Equals("LPCM"))
 						m_eVideoAudioFormat = Enum_AudioFormat.Lpcm;
 					else if(value.Equals("AC3-2.0"))
@@ -495,14 +495,14 @@ namespace MimeMex
 					else if(value.Equals("Standard"))
 						m_eSlideshowCompressionQuality = Enum_CompressionQuality.eCQ_STANDARD;
 					else if(value.Equals("Low"))
-						m_eSlideshowCompressionQuality = Enum_CompressionQuality.Low;			
+						m_eSlideshowCompressionQuality = Enum_CompressionQuality.eCQ_LOW;			
 					else if(value.Equals("Automatic"))
 						m_eSlideshowCompressionQuality = Enum_CompressionQuality.eCQ_AUTOMATIC;
 					break;
 
 				case Enum_SettingsType.eST_SlideshowAudioFormat:
 					if(value.Equals("MPEG"))
-						m_eSlideshowAudioFormat = Enum_AudioFormat.eAF_MPEG;
+						m_eSlideshowAudioFormat = Enum_AudioFormat.Mpeg;
 					else if(value.Equals("LPCM"))
 						m_eSlideshowAudioFormat = Enum_AudioFormat.Lpcm;
 					else if(value.Equals("AC3-2.0"))
@@ -524,7 +524,7 @@ namespace MimeMex
 
 				case Enum_SettingsType.eST_DataDiscConversion:
 					if(value.Equals("None"))
-						m_eDiscConversion = Enum_DiscConversionSetting.eDCS_None;
+						m_eDiscConversion = Enum_DiscConversionSetting.None;
 					else if(value.Equals("MP3"))
 						m_eDiscConversion = Enum_DiscConversionSetting.Mp3;
 					else if(value.Equals("Nero Digital Audio"))
@@ -646,13 +646,13 @@ namespace MimeMex
 								else if(reader.Value.Equals("Standard"))
 									m_eVideoCompressionQuality = Enum_CompressionQuality.eCQ_STANDARD;
 								else if(reader.Value.Equals("Low"))
-									m_eVideoCompressionQuality = Enum_CompressionQuality.Low;
+									m_eVideoCompressionQuality = Enum_CompressionQuality.eCQ_LOW;
 								break;
 							case Enum_SettingsType.eST_VideoAudioFormat:
 								if(reader.Value.Equals("LPCM"))
 									m_eVideoAudioFormat = Enum_AudioFormat.Lpcm;
 								else if(reader.Value.Equals("MPEG1"))
-									m_eVideoAudioFormat = Enum_AudioFormat.eAF_MPEG;
+									m_eVideoAudioFormat = Enum_AudioFormat.Mpeg;
 								else if(reader.Value.Equals("AC3-2.0"))
 									m_eVideoAudioFormat = Enum_AudioFormat.Ac3Stereo;
 								else if(reader.Value.Equals("AC3-5.1"))
@@ -678,13 +678,13 @@ namespace MimeMex
 								else if(reader.Value.Equals("Standard"))
 									m_eSlideshowCompressionQuality = Enum_CompressionQuality.eCQ_STANDARD;
 								else if(reader.Value.Equals("Low"))
-									m_eSlideshowCompressionQuality = Enum_CompressionQuality.Low;
+									m_eSlideshowCompressionQuality = Enum_CompressionQuality.eCQ_LOW;
 								break;
 							case Enum_SettingsType.eST_SlideshowAudioFormat:
 								if(reader.Value.Equals("LPCM"))
 									m_eSlideshowAudioFormat = Enum_AudioFormat.Lpcm;
 								else if(reader.Value.Equals("MPEG1"))
-									m_eSlideshowAudioFormat = Enum_AudioFormat.eAF_MPEG;
+									m_eSlideshowAudioFormat = Enum_AudioFormat.Mpeg;
 								else if(reader.Value.Equals("AC3-2.0"))
 									m_eSlideshowAudioFormat = Enum_AudioFormat.Ac3Stereo;
 								else if(reader.Value.Equals("AC3-5.1"))
@@ -698,7 +698,7 @@ namespace MimeMex
 								break;
 							case Enum_SettingsType.eST_DataDiscConversion:
 								if(reader.Value.Equals("None"))
-									m_eDiscConversion = Enum_DiscConversionSetting.eDCS_None;
+									m_eDiscConversion = Enum_DiscConversionSetting.None;
 								else if(reader.Value.Equals("MP3"))
 									m_eDiscConversion = Enum_DiscConversionSetting.Mp3;
 								else if(reader.Value.Equals("NDA"))
@@ -762,7 +762,7 @@ namespace MimeMex
 				case Enum_CompressionQuality.eCQ_STANDARD:
 					writer.WriteString("Standard");
 					break;
-				case Enum_CompressionQuality.Low:
+				case Enum_CompressionQuality.eCQ_LOW:
 					writer.WriteString("Low");
 					break;
 			}
@@ -782,7 +782,7 @@ namespace MimeMex
 				case Enum_AudioFormat.Lpcm:
 					writer.WriteString("LPCM");
 					break;
-				case Enum_AudioFormat.eAF_MPEG:
+				case Enum_AudioFormat.Mpeg:
 					writer.WriteString("MPEG1");
 					break;
 			}
@@ -829,7 +829,7 @@ namespace MimeMex
 				case Enum_CompressionQuality.eCQ_STANDARD:
 					writer.WriteString("Standard");
 					break;
-				case Enum_CompressionQuality.Low:
+				case Enum_CompressionQuality.eCQ_LOW:
 					writer.WriteString("Low");
 					break;
 			}
@@ -849,7 +849,7 @@ namespace MimeMex
 				case Enum_AudioFormat.Lpcm:
 					writer.WriteString("LPCM");
 					break;
-				case Enum_AudioFormat.eAF_MPEG:
+				case Enum_AudioFormat.Mpeg:
 					writer.WriteString("MPEG1");
 					break;
 			}
@@ -872,7 +872,7 @@ namespace MimeMex
 			writer.WriteStartElement("data_disc_conversion");
 			switch(m_eDiscConversion)
 			{
-				case Enum_DiscConversionSetting.eDCS_None:
+				case Enum_DiscConversionSetting.None:
 					writer.WriteString("None");
 					break;
 				case Enum_DiscConversionSetting.Mp3:
