@@ -23,7 +23,7 @@ namespace MimeMex
 		eST_MenuTemplate,
 		eST_MenuThumbnailPath,
 		eST_DataDiscConversion,
-		eST_DiscRecoder,
+		eST_DiscRecorder,
 		eST_NumSettings
 	}
 
@@ -385,7 +385,7 @@ namespace MimeMex
 
 				case Enum_SettingsType.eST_DataDiscConversion:
 					return GetSelection(index, saDiscConversionSettingString);
-				case Enum_SettingsType.eST_DiscRecoder:
+				case Enum_SettingsType.eST_DiscRecorder:
 					if(index >= 0 && index < m_usableDrives.Count)
 						return (string)m_usableDrives[index];
 					else
@@ -431,7 +431,7 @@ namespace MimeMex
 
 				case Enum_SettingsType.eST_DataDiscConversion:
 					return GetSelection((int)m_eDiscConversion, saDiscConversionSettingString);
-				case Enum_SettingsType.eST_DiscRecoder:
+				case Enum_SettingsType.eST_DiscRecorder:
 					return m_sDiscRecorder;
 			}
 
@@ -532,7 +532,7 @@ namespace MimeMex
 					else if(value.Equals("WMA"))
 						m_eDiscConversion = Enum_DiscConversionSetting.Wma;
 					break;
-				case Enum_SettingsType.eST_DiscRecoder:
+				case Enum_SettingsType.eST_DiscRecorder:
 					m_sDiscRecorder = value;
 					break;
 
@@ -621,7 +621,7 @@ namespace MimeMex
 						}
 						else if(sName.ToLower().Equals("disc_recorder"))
 						{
-							settingsSelection = Enum_SettingsType.eST_DiscRecoder;
+							settingsSelection = Enum_SettingsType.eST_DiscRecorder;
 						}
 					}
 					else if(nType == XmlNodeType.EndElement)
@@ -709,7 +709,7 @@ namespace MimeMex
 							case Enum_SettingsType.eST_MenuTemplate:
 								m_sMenuTemplate = reader.Value;
 								break;
-							case Enum_SettingsType.eST_DiscRecoder:
+							case Enum_SettingsType.eST_DiscRecorder:
 								m_sDiscRecorder = reader.Value;
 								break;
 						}
