@@ -368,18 +368,14 @@ namespace MimeMex
 				case Enum_SettingsType.eST_MenuTemplate:
 					if(index >= 0 && index < m_MenuTemplates.Count)
 					{
-						strTemplateInfo structTemplateInfo = (strTemplateInfo)m_MenuTemplates[index];
-
-						return structTemplateInfo.sTemplateName;
+						return ((strTemplateInfo)m_MenuTemplates[index]).sTemplateName;
 					}
 					break;
 
 				case Enum_SettingsType.eST_MenuThumbnailPath:
 					if(index >= 0 && index < m_MenuTemplates.Count)
 					{
-						strTemplateInfo structTemplateInfo = (strTemplateInfo)m_MenuTemplates[index];
-
-						return structTemplateInfo.sThumbnailPath;
+						return ((strTemplateInfo)m_MenuTemplates[index]).sThumbnailPath;
 					}
 					break;
 
